@@ -1,0 +1,14 @@
+namespace Rmcd
+{
+    /// <summary>
+    /// Only Error is written by the code shown; the numbers carry no ordering logic here.
+    /// </summary>
+    public enum LogLevel
+    {
+        Info = 0,
+        Warning = 1,
+        Error = 2,
+        Fatal = 3,
+        Debug = 4,
+    }
+}
