@@ -283,8 +283,9 @@ namespace Rmcd
         {
             var results = new List<string>();
             // Splits on '\n' only, so CRLF input leaves a trailing '\r' on entries and they will
-            // not match any extension.
-            var splitedExtensionTypes = extensionTypes.Split('\n');
+            // not match any extension. Empty entries are dropped, as they would match files
+            // without an extension.
+            var splitedExtensionTypes = extensionTypes.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
             results.AddRange(splitedExtensionTypes);
             return results;
         }

@@ -76,7 +76,7 @@ namespace Rmcd.Tests
         [Fact]
         public void ExtensionsMatchWithDotAndCase()
         {
-            var (isSome, results, html) = this.Process(".MP4\nmp4", 1, true);
+            var (isSome, results, html) = this.Process(".MP4\nmp4\n", 1, true);
 
             Assert.False(isSome);
             Assert.Empty(results);
@@ -105,8 +105,8 @@ namespace Rmcd.Tests
         }
 
         /// <summary>
-        /// Fills the folder with two movies made in the same minute, a file that is not a movie and
-        /// one of another extension, then lists, copies unless checking, and builds the table.
+        /// Fills the folder with two movies made in the same minute, a file that is not a movie, one
+        /// of another extension and one without, then lists, copies unless checking, and builds the table.
         /// </summary>
         private (bool, System.Collections.Generic.List<FileListItem>, string) Process(string extensionTypes, int patternNumber, bool isCheck)
         {
@@ -115,6 +115,7 @@ namespace Rmcd.Tests
             WriteMovie(Path.Combine(this.dir, "b.mp4"), created.AddSeconds(20));
             File.WriteAllText(Path.Combine(this.dir, "c.mp4"), "not a movie");
             File.WriteAllText(Path.Combine(this.dir, "d.txt"), "other");
+            File.WriteAllText(Path.Combine(this.dir, "e"), "no extension");
 
             var settings = new Settings();
             var fileProcessing = new FileProcessing(settings, new Logger(settings), extensionTypes, 208, patternNumber);
