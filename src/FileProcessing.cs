@@ -108,7 +108,6 @@ namespace Rmcd
         /// <returns></returns>
         public bool FileRenameAndCopy(List<FileListItem> items, string targetDirPath)
         {
-            bool isSuccess = true;
             if (!Directory.Exists(targetDirPath + this.settings.RenamedDirName))
             {
                 Directory.CreateDirectory(targetDirPath + this.settings.RenamedDirName);
@@ -136,7 +135,7 @@ namespace Rmcd
                     File.Copy(item.SourceFilePath, distpath);
                 }
             }
-            return isSuccess;
+            return true;
         }
 
         /// <summary>
