@@ -1,7 +1,7 @@
 namespace Rmcd
 {
     /// <summary>
-    /// Only Error is written by the code shown; the numbers carry no ordering logic here.
+    /// Only Error is written by this program; the numbers carry no ordering logic.
     /// </summary>
     public enum LogLevel
     {
